@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Threading.Tasks;
 using System.Diagnostics;
 using Microsoft.Win32;
@@ -17,6 +18,7 @@ namespace App.Launcher
     {
         TimeSpan Duration = TimeSpan.FromSeconds(1);
         TimeSpan durationTwo = TimeSpan.FromSeconds(3);
+        string launcherServer = ConfigurationManager.AppSettings["LauncherServer"];
         IEasingFunction quarticEase = new QuarticEase
         {
             EasingMode = EasingMode.EaseInOut,
@@ -214,7 +216,7 @@ namespace App.Launcher
         private async void ToBtn_Click(object sender, RoutedEventArgs e)
         {
             WebClient client = new WebClient();
-            string result = client.DownloadString("https://launcher.example/register.php?username=" + KeyTextBox.Text);
+            string result = client.DownloadString(launcherServer + "register.php?username=" + KeyTextBox.Text);
 
             if (KeyTextBox.Text == "")
             {
@@ -264,10 +266,10 @@ namespace App.Launcher
             }
 
             WebClient client = new WebClient();
-            string result = client.DownloadString("https://launcher.example/pinput.php?username=" + kpey);
+            string result = client.DownloadString(launcherServer + "pinput.php?username=" + kpey);
             string keytxt = ReadRegistryValue();
             WebClient cl = new WebClient();
-            string resul = cl.DownloadString("https://launcher.example/checker.php?key=" + keytxt);
+            string resul = cl.DownloadString(launcherServer + "checker.php?key=" + keytxt);
             if (resul == "200 OK")
             {
                 foreach (FrameworkElement item in StatusGrid.Children)
