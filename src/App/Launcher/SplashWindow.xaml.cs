@@ -16,8 +16,8 @@ namespace App.Launcher
 {
     public sealed partial class SplashWindow : Window
     {
-        TimeSpan Duration = TimeSpan.FromSeconds(1);
-        TimeSpan durationTwo = TimeSpan.FromSeconds(3);
+        TimeSpan shortDuration = TimeSpan.FromSeconds(1);
+        TimeSpan longDuration = TimeSpan.FromSeconds(3);
         string launcherServer = ConfigurationManager.AppSettings["LauncherServer"];
         IEasingFunction quarticEase = new QuarticEase
         {
@@ -92,7 +92,7 @@ namespace App.Launcher
             {
                 From = 0,
                 To = 1,
-                Duration = Duration,
+                Duration = shortDuration,
                 EasingFunction = quarticEase,
             };
 
@@ -111,7 +111,7 @@ namespace App.Launcher
             {
                 From = 1,
                 To = 0,
-                Duration = Duration,
+                Duration = shortDuration,
                 EasingFunction = quarticEase,
             };
 
@@ -130,34 +130,34 @@ namespace App.Launcher
             {
                 From = From,
                 To = To,
-                Duration = Duration,
+                Duration = shortDuration,
                 EasingFunction = quarticEase,
             };
 
             Storyboard.SetTarget(thicknessAnimation, item);
             Storyboard.SetTargetProperty(thicknessAnimation, new PropertyPath(MarginProperty));
 
-            Storyboard storyboard1 = new Storyboard();
-            storyboard1.Children.Add(thicknessAnimation);
+            Storyboard storyboard = new Storyboard();
+            storyboard.Children.Add(thicknessAnimation);
 
-            storyboard1.Begin();
+            storyboard.Begin();
         }
 
-        public void ResizeWithShortDuration(DependencyObject item, double To, double ToTwo)
+        public void ResizeWithShortDuration(DependencyObject item, double toHeight, double toWidth)
         {
             var heightAnim = new DoubleAnimation
             {
                 From = (double)item.GetValue(ActualHeightProperty),
-                To = To,
-                Duration = Duration,
+                To = toHeight,
+                Duration = shortDuration,
                 EasingFunction = quarticEase,
             };
 
             var widthAnim = new DoubleAnimation
             {
                 From = (double)item.GetValue(ActualWidthProperty),
-                To = ToTwo,
-                Duration = Duration,
+                To = toWidth,
+                Duration = shortDuration,
                 EasingFunction = quarticEase,
             };
 
@@ -172,21 +172,21 @@ namespace App.Launcher
 
             storyboard.Begin();
         }
-        public void ResizeWithLongDuration(DependencyObject item, double To, double ToTwo)
+        public void ResizeWithLongDuration(DependencyObject item, double toHeight, double toWidth)
         {
             var heightAnim = new DoubleAnimation
             {
                 From = (double)item.GetValue(ActualHeightProperty),
-                To = To,
-                Duration = durationTwo,
+                To = toHeight,
+                Duration = longDuration,
                 EasingFunction = quarticEase,
             };
 
             var widthAnim = new DoubleAnimation
             {
                 From = (double)item.GetValue(ActualWidthProperty),
-                To = ToTwo,
-                Duration = durationTwo,
+                To = toWidth,
+                Duration = longDuration,
                 EasingFunction = quarticEase,
             };
 
