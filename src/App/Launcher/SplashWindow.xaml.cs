@@ -233,8 +233,8 @@ namespace App.Launcher
                     File.WriteAllText("premium.txt", KeyTextBox.Text);
 
                     await Task.Delay(1000);
-                    ListWindow Pagina = new ListWindow(HostWindow);
-                    Pagina.Show();
+                    ListWindow listWindow = new ListWindow(HostWindow);
+                    listWindow.Show();
                     Close();
                 }
                 else
@@ -259,18 +259,17 @@ namespace App.Launcher
                 using (File.Create("premium.txt")) { }
             }
 
-            string kpey;
-            using (TextReader regt = new StreamReader("premium.txt"))
+            string savedKey;
+            using (TextReader reader = new StreamReader("premium.txt"))
             {
-                kpey = regt.ReadToEnd();
+                savedKey = reader.ReadToEnd();
             }
 
             WebClient client = new WebClient();
-            string result = client.DownloadString(launcherServer + "pinput.php?username=" + kpey);
-            string keytxt = ReadRegistryValue();
-            WebClient cl = new WebClient();
-            string resul = cl.DownloadString(launcherServer + "checker.php?key=" + keytxt);
-            if (resul == "200 OK")
+            string keyResult = client.DownloadString(launcherServer + "pinput.php?username=" + savedKey);
+            string hwid = ReadRegistryValue();
+            string hwidResult = client.DownloadString(launcherServer + "checker.php?key=" + hwid);
+            if (hwidResult == "200 OK")
             {
                 foreach (FrameworkElement item in StatusGrid.Children)
                 {
@@ -284,11 +283,11 @@ namespace App.Launcher
                 ResizeWithShortDuration(LogoEllipse, 3000, 3000);
                 await Task.Delay(1000);
 
-                ListWindow pagco = new ListWindow(HostWindow);
-                pagco.Show();
+                ListWindow listWindow = new ListWindow(HostWindow);
+                listWindow.Show();
                 Close();
             }
-            else if (kpey == "")
+            else if (savedKey == "")
             {
                 await Task.Delay(1000);
                 ProgressLabel.Foreground = new SolidColorBrush(Colors.Crimson);
@@ -300,9 +299,9 @@ namespace App.Launcher
                 }
                 checkintro();
             }
-            else if (kpey != "")
+            else if (savedKey != "")
             {
-                if (result == "200 OK")
+                if (keyResult == "200 OK")
                 {
                     foreach (FrameworkElement item in StatusGrid.Children)
                     {
@@ -316,11 +315,11 @@ namespace App.Launcher
                     ResizeWithShortDuration(LogoEllipse, 3000, 3000);
                     await Task.Delay(1000);
 
-                    ListWindow pagco = new ListWindow(HostWindow);
-                    pagco.Show();
+                    ListWindow listWindow = new ListWindow(HostWindow);
+                    listWindow.Show();
                     Close();
                 }
-                else if (result == "errorUser")
+                else if (keyResult == "errorUser")
                 {
                     foreach (FrameworkElement item in StatusGrid.Children)
                     {
