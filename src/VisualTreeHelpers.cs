@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Media;
 
@@ -7,7 +6,7 @@ public static class VisualTreeHelpers
 {
 	private static IEnumerable<DependencyObject> GetChildren(DependencyObject parent)
 	{
-		if ((object)parent == null)
+		if (parent == null)
 		{
 			yield break;
 		}
@@ -21,16 +20,14 @@ public static class VisualTreeHelpers
 				{
 					continue;
 				}
-				DependencyObject child = (DependencyObject)current;
-				yield return child;
+				yield return (DependencyObject)current;
 			}
 			yield break;
 		}
 		int childrenCount = VisualTreeHelper.GetChildrenCount(parent);
 		for (int i = 0; i < childrenCount; i++)
 		{
-			DependencyObject dependencyObject = VisualTreeHelper.GetChild(parent, i);
-			yield return dependencyObject;
+			yield return VisualTreeHelper.GetChild(parent, i);
 		}
 	}
 }
